@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public interface IUnitTarget {
+    void SetUnitTarget(Transform target);
+}
