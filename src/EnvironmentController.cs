@@ -23,6 +23,7 @@ public class EnvironmentController : MonoBehaviour {
         targetMaterial.mainTexture = rm.texture;
         targetMaterial.SetTextureScale("_MainTex", rm.tiling);
         this.GenerateGrid();
+        this.FillInRow();
         StartCoroutine(IntervalUpdated(.3f));
     }
 

@@ -21,26 +21,38 @@ public class PoolFactory
     private static PoolFactory _instance = null;
 
     public static void ExplicitInstantiate() {
-        if(_instance == null) {
+        if(_instance == null || !_instance.poolParent) {
             _instance = new PoolFactory();
             _instance.InitialisePool();
         }
     }
 
     private void InitialisePool() {
+        poolParent = new GameObject("PoolParent");
+        poolParent.SetActive(false);
+        foreach (PoolConfig config in GameConfig.PoolSets) {
+            Queue<GameObject> queue = new Queue<GameObject>();
+            for (int i = 0; i < config.count; i++) {
+                GameObject g = Object.Instantiate(Resources.Load(config.path, typeof(GameObject))) as GameObject;
+                g.SetActive(false);
+                g.transform.SetParent(poolParent.transform, false);
+                queue.Enqueue(g);
+            }
+            dictionaryPrefabs.Add(config.key, queue);
+        }
     }
 
     public static GameObject GetFromPool(string key) {
-        if(_instance.dictionaryPrefabs[key].Count == 0) {
+        if(instance.dictionaryPrefabs[key].Count == 0) {
             return null;
         }
 
-        GameObject g = _instance.dictionaryPrefabs[key].Dequeue();
+        GameObject g = instance.dictionaryPrefabs[key].Dequeue();
         return g;
     }
 
     public static void ReturnFromPool(GameObject g, string key){
-        g.transform.SetParent(_instance.poolParent.transform, true);
-        _instance.dictionaryPrefabs[key].Enqueue(g);
+        g.transform.SetParent(instance.poolParent.transform, true);
+        instance.dictionaryPrefabs[key].Enqueue(g);
     }
 }
