@@ -5,9 +5,8 @@ public class CoinController : MonoBehaviour {
 
     public void OnPlayerCollided () {
         particle.Emit(1);
-        // Detaching keeps the particle alive when the coin is deactivated. With worldPositionStays
-        // false, its local position is reused as a world position.
-        particle.transform.SetParent(null, false);
+        // Detaching keeps the particle alive, where the coin was, when the coin is deactivated.
+        particle.transform.SetParent(null, true);
         gameObject.SetActive(false);
     }
 }

@@ -231,6 +231,13 @@ public class PlayerController : BaseMovementUnit
         GameObject.Destroy(i);
     }
 
+    private void OnTriggerEnter(Collider other) {
+        CoinController coin = other.GetComponent<CoinController>();
+        if(coin != null) {
+            coin.OnPlayerCollided();
+        }
+    }
+
     public void EnableHitFrame(bool e){
         this.hitCollider.SetActive(e);
     }

@@ -20,6 +20,8 @@ public class SlimeController : BaseMovementUnit, IUnitTarget
 
     protected override void Update()
     {
+        base.Update();
+
         if(this.target == null) {
             return;
         }
@@ -30,8 +32,6 @@ public class SlimeController : BaseMovementUnit, IUnitTarget
             Vector3 actual = (this.target.position - this.transform.position).normalized;
             this.rigidBody.AddForce (actual * this.speed);
         }
-
-        base.Update();
     }
 
     protected override void FixedUpdate()
