@@ -20,7 +20,7 @@ public static class Host
 {
     public static PlayerController player;
     public static Renderer wheel;
-    static TextMeshProUGUI scoreBoard;
+    public static TextMeshProUGUI scoreBoard;
     static Material spriteMaterial, hitMaterial, groundMaterial;
     static Dictionary<string, AnimatorState> states;
     static int sounds, particles;
@@ -79,14 +79,15 @@ public static class Host
     public static string Status()
     {
         Transform stick = UIJoystick.Instance.transform.Find("Base");
+        BaseActor[] units = Object.FindObjectsOfType<BatController>().Concat<BaseActor>(Object.FindObjectsOfType<SlimeController>()).ToArray();
         string status = string.Format(
             "t={0:0.00} {1} pos=({2:0.00},{3:0.00}) hp={4:0} bar={5:0.00} anim={6} punches={7} landed={8} kills={9} score={10:0} "
-            + "ai={11} died={12} bats={13} units={14} sounds=+{15} particles=+{16} ads={17} joystick={18} wheel={19:0.00} board={20}",
+            + "ai={11} died={12} bats={13} units={14} near={15} sounds=+{16} particles=+{17} ads={18} joystick={19} wheel={20:0.00} board={21}",
             Time.time, GameStarter.Instance.gameState, player.transform.position.x, player.transform.position.z,
             player.GetRemainingHealth() * 300, player.transform.Find("UIGroup/Bar/Health").GetComponent<Image>().fillAmount,
             player.GetComponent<Animator>().state, player.punches, player.landed, player.killCount, player.playerScore,
             Object.FindObjectsOfType<AIPlayerController>().Count(l => !l.IsDead()), GameStarter.Instance.playerDied,
-            GameStarter.Instance.batsKilled, Object.FindObjectsOfType<BatController>().Length + Object.FindObjectsOfType<SlimeController>().Length,
+            GameStarter.Instance.batsKilled, units.Length, units.Count(l => (l.transform.position - player.transform.position).magnitude < 5),
             AudioSource.played - sounds, ParticleSystem.emitted - particles, AdsController.shown,
             stick.gameObject.activeSelf ? "on" + stick.Find("Knob").GetComponent<RectTransform>().anchoredPosition : "off",
             wheel.sharedMaterial.GetFloat("_MotionAmount"), (scoreBoard.text ?? "").Split('\n')[0]);
@@ -229,12 +230,16 @@ public static class Host
     static T Add<T>(GameObject g, params object[] fields) where T : Component
     {
         T c = g.AddComponent<T>();
-        for (int i = 0; i < fields.Length; i += 2)
-        {
-            Type t = c.GetType();
-            while (t.GetField((string)fields[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) == null) t = t.BaseType;
-            t.GetField((string)fields[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).SetValue(c, fields[i + 1]);
-        }
+        for (int i = 0; i < fields.Length; i += 2) Set(c, (string)fields[i], fields[i + 1]);
         return c;
+    }
+
+    // Sets a field by name, serialized or inherited, as the inspector does.
+    public static void Set(object o, string field, object value)
+    {
+        const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        Type t = o.GetType();
+        while (t.GetField(field, flags) == null) t = t.BaseType;
+        t.GetField(field, flags).SetValue(o, value);
     }
 }
