@@ -80,19 +80,17 @@ namespace UnityEngine
             int index = sceneToLoad;
             sceneToLoad = -1;
             foreach (GameObject root in Object.objects.Where(g => !g.destroyed && g.transform.parent == null && unload(g)).ToList()) root.Kill();
-            Object.objects.RemoveAll(g => g.destroyed);
-            Object.live.RemoveAll(c => c.destroyed);
             SceneManagement.SceneManager.sceneLoader(index);
         }
 
         // A fresh start, as a new run of the player: everything goes, kept objects too.
-        public static void Reset(int scene = 0)
+        public static void Reset()
         {
             routines.Clear();
             Time.frameCount = 0;
             Input.Hold(false, Vector3.zero);
             Input.EndFrame();
-            sceneToLoad = scene;
+            sceneToLoad = 0;
             Load(root => true);
         }
     }
