@@ -238,8 +238,8 @@ public static class Host
     public static void Set(object o, string field, object value)
     {
         const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-        Type t = o.GetType();
-        while (t.GetField(field, flags) == null) t = t.BaseType;
-        t.GetField(field, flags).SetValue(o, value);
+        FieldInfo f;
+        for (Type t = o.GetType(); (f = t.GetField(field, flags)) == null; t = t.BaseType) { }
+        f.SetValue(o, value);
     }
 }
