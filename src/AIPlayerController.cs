@@ -122,7 +122,7 @@ public class AIPlayerController : PlayerController, IUnitTarget {
 
         if (canMove) {
             selfAnimator.Play(rigidBody.velocity.magnitude > 0.1f ? "RUN" : "IDLE");
-            float additionalSpeed = Input.GetKey (KeyCode.LeftShift) ? speed * 50f : speed;
+            float additionalSpeed = speed;
             rigidBody.AddForce(new Vector3(moveDirection.x, 0, moveDirection.y) * additionalSpeed);
         }
 	}

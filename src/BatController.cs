@@ -31,8 +31,8 @@ public class BatController : BaseMovementUnit, IUnitTarget {
 
         Vector3 compare = target.position - transform.position;
         compare.y = 0;
-        // The bat pushes toward the target only while within 0.25 of it on the ground plane.
-        if (compare.magnitude < 0.25f) {
+        // The bat pushes toward the target until it is within 0.25 of it on the ground plane.
+        if (compare.magnitude > 0.25f) {
             Vector3 dir = (target.position - transform.position).normalized;
             this.rigidBody.AddForce(dir * speed);
         }

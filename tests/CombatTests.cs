@@ -109,13 +109,13 @@ public class CombatTests
     {
         Play.Start();
         BatController[] bats = Object.FindObjectsOfType<BatController>();
-        Play.Place(bats[0], -0.25f, 0);
-        bats[0].transform.localScale = new Vector3(-1, 1, 1);
+        // Chasing the player from its left, the bat faces right, so the punch knocks it left.
+        Play.Place(bats[0], -0.3f, 0);
         Host.Set(bats[0], "healthPoints", 100f);
         Punch(380, bats[0]);
         Host.Frames(1);
 
-        Assert.True(bats[0].GetComponent<Rigidbody>().velocity.x > 0);
+        Assert.True(bats[0].GetComponent<Rigidbody>().velocity.x < 0);
         Assert.Equal("BAT_DEATH", bats[0].GetComponent<Animator>().state);
         Assert.Null(bats[0].target);
         Assert.Equal(0, GameStarter.Instance.batsKilled);

@@ -56,12 +56,15 @@ public class StreamingTests
     }
 
     [Fact]
-    public void ABatNextToThePlayerPushesTowardIt()
+    public void BatsAndSlimesChaseThePlayer()
     {
         Play.Start();
         BatController bat = Object.FindObjectOfType<BatController>();
-        Play.Place(bat, 0.2f, 0);
+        SlimeController slime = Object.FindObjectOfType<SlimeController>();
+        Play.Place(bat, 3, 0);
+        Play.Place(slime, 0, -3);
         Host.Frames(2);
         Assert.True(bat.GetComponent<Rigidbody>().velocity.x < 0);
+        Assert.True(slime.GetComponent<Rigidbody>().velocity.z > 0);
     }
 }
