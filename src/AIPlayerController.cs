@@ -15,9 +15,9 @@ public class AIPlayerController : PlayerController, IUnitTarget {
         base.Start ();
         // Siblings are spaced 40 degrees apart on a 1.25 circle around the target, so index 9
         // lands on the same spot as index 0.
-        var k = 40 * transform.GetSiblingIndex ();
-        var q = new Vector3 (Mathf.Sin (k * Mathf.Deg2Rad), 0f, Mathf.Cos (k * Mathf.Deg2Rad)).normalized;
-        transform.position = target.position + q * 1.25f;
+        var angle = 40 * transform.GetSiblingIndex ();
+        var offsetDirection = new Vector3 (Mathf.Sin (angle * Mathf.Deg2Rad), 0f, Mathf.Cos (angle * Mathf.Deg2Rad)).normalized;
+        transform.position = target.position + offsetDirection * 1.25f;
         transform.localScale = new Vector3 ((transform.position.x > target.position.x) ? -1 : 1, 1, 1);
 
         this.randomFrameCountAttack = Random.Range (2, 6);
@@ -62,20 +62,20 @@ public class AIPlayerController : PlayerController, IUnitTarget {
         {
             if (this.aiRandomDirection == Vector2.zero && canMove)
             {
-                var orf = Time.time - BehaviourSingleton<GameStarter>.Instance.timeStart;
+                var elapsed = Time.time - BehaviourSingleton<GameStarter>.Instance.timeStart;
                 // The wander radius shrinks from 2 to 0.5 over the first 120 s of play. At 60 s it
                 // is 1.25, and after that it stays at 0.5.
-                this.aiRandomDirection = Random.insideUnitCircle * (2f - Mathf.Lerp(0f, 1.5f, orf / 120f));
+                this.aiRandomDirection = Random.insideUnitCircle * (2f - Mathf.Lerp(0f, 1.5f, elapsed / 120f));
 
                 if (Random.value < 0.5f)
                 {
                     // Half the time the goal becomes a living opponent's position instead of a
                     // random point.
-                    var ls = this.otherPlayers.FindAll(i => !i.IsDead());
+                    var alive = this.otherPlayers.FindAll(i => !i.IsDead());
 
-                    if (ls.Count > 0)
+                    if (alive.Count > 0)
                     {
-                        var otherPosition = ls[Random.Range(0, ls.Count)].transform.position;
+                        var otherPosition = alive[Random.Range(0, alive.Count)].transform.position;
                         this.aiRandomDirection = new Vector2(otherPosition.x, otherPosition.z);
                     }
                 }
@@ -122,8 +122,7 @@ public class AIPlayerController : PlayerController, IUnitTarget {
 
         if (canMove) {
             selfAnimator.Play(rigidBody.velocity.magnitude > 0.1f ? "RUN" : "IDLE");
-            float additionalSpeed = speed;
-            rigidBody.AddForce(new Vector3(moveDirection.x, 0, moveDirection.y) * additionalSpeed);
+            rigidBody.AddForce(new Vector3(moveDirection.x, 0, moveDirection.y) * speed);
         }
 	}
 
@@ -140,8 +139,8 @@ public class AIPlayerController : PlayerController, IUnitTarget {
 
             // The collider's parent is taken as the enemy, so hit colliders must sit one level
             // below their unit.
-            var r = infos[Random.Range(0, infos.Count)].transform.parent.transform;
-            bool leftSide = r.position.x < transform.position.x;
+            var enemy = infos[Random.Range(0, infos.Count)].transform.parent.transform;
+            bool leftSide = enemy.position.x < transform.position.x;
             this.DoAttack(leftSide, UnityEngine.Random.Range(0, 3));
 
             // After an attack the unit stands still for 0.5 s before it picks a new goal.
