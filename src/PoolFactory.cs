@@ -47,8 +47,7 @@ public class PoolFactory
             return null;
         }
 
-        GameObject g = instance.dictionaryPrefabs[key].Dequeue();
-        return g;
+        return instance.dictionaryPrefabs[key].Dequeue();
     }
 
     public static void ReturnFromPool(GameObject g, string key){
