@@ -27,11 +27,11 @@ public class AudioManager : BehaviourSingleton<AudioManager>
         }
     }
 
-    public void PlaySfx(string name, Vector3 wp, float vol = 0.5f) {
+    public void PlaySfx(string name, Vector3 position, float vol = 0.5f) {
         AudioSource source = sourcesQueues.Dequeue();
         sourcesQueues.Enqueue(source);
         source.clip = this.audioClipMap[name][UnityEngine.Random.Range(0, this.audioClipMap[name].Count)];
-        source.transform.position = wp;
+        source.transform.position = position;
         source.volume = vol;
         source.Play();
     }

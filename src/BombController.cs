@@ -6,15 +6,15 @@ public class BombController : BaseMovementUnit, IUnitTarget
 {
     [SerializeField] private PlayerController boostPlayer;
 
-    private int hitX = 0;
+    private int hitCount = 0;
 
     protected override void Start () {
         base.Start ();
         // This runs after the BaseActor handler has already applied the hit and possibly raised
         // OnDeath. On the second hit health is reset to 1.
         OnDamageDealt += (f, from) => {
-            this.hitX += 1;
-            if (this.hitX == 2) {
+            this.hitCount += 1;
+            if (this.hitCount == 2) {
                 this.healthPoints = 1;
             }
 

@@ -20,19 +20,19 @@ public class GroundController : MonoBehaviour
             int playerPositionZ = Mathf.RoundToInt(this.targetPlayer.position.z / 10f) * 10; 
             
             for (int i = 0; i < this.grounds.Count; i++) {
-                GameObject jp = this.grounds [i];
-                float moveX = jp.transform.position.x - playerPositionX;
-                float moveZ = jp.transform.position.z - playerPositionZ;
+                GameObject ground = this.grounds [i];
+                float moveX = ground.transform.position.x - playerPositionX;
+                float moveZ = ground.transform.position.z - playerPositionZ;
                 if (Mathf.Abs (moveX / 10) > 1f) {
-               	    Vector3 direction = (jp.transform.position - this.targetPlayer.transform.position).normalized;
+               	    Vector3 direction = (ground.transform.position - this.targetPlayer.transform.position).normalized;
                     float multiplier = direction.x > 0f ? -10 : 10;
-                    jp.transform.position = new Vector3 (playerPositionX + multiplier, jp.transform.position.y, jp.transform.position.z);
+                    ground.transform.position = new Vector3 (playerPositionX + multiplier, ground.transform.position.y, ground.transform.position.z);
                 }
 
                 if (Mathf.Abs (moveZ / 10) > 1f) {
-                	Vector3 direction2 = (jp.transform.position - this.targetPlayer.transform.position).normalized;
+                	Vector3 direction2 = (ground.transform.position - this.targetPlayer.transform.position).normalized;
                     float multiplier2 = direction2.z > 0f ? -10 : 10;
-                    jp.transform.position = new Vector3 (jp.transform.position.x, jp.transform.position.y, playerPositionZ + multiplier2);
+                    ground.transform.position = new Vector3 (ground.transform.position.x, ground.transform.position.y, playerPositionZ + multiplier2);
                 }
             }
         

@@ -29,8 +29,8 @@ public class SlimeController : BaseMovementUnit, IUnitTarget
         Vector3 direction = target.position - this.transform.position;
         direction.y = 0;
         if(direction.magnitude > 0.25f) {
-            Vector3 actual = (this.target.position - this.transform.position).normalized;
-            this.rigidBody.AddForce (actual * this.speed);
+            Vector3 dir = (this.target.position - this.transform.position).normalized;
+            this.rigidBody.AddForce (dir * this.speed);
         }
     }
 
