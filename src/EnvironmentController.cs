@@ -19,9 +19,9 @@ public class EnvironmentController : MonoBehaviour {
 
     private void Start () {
         // Changes the shared material, so every renderer using it gets this texture and tiling.
-        var rm = groundSets[UnityEngine.Random.Range(0, groundSets.Length)];
-        targetMaterial.mainTexture = rm.texture;
-        targetMaterial.SetTextureScale("_MainTex", rm.tiling);
+        var groundSet = groundSets[UnityEngine.Random.Range(0, groundSets.Length)];
+        targetMaterial.mainTexture = groundSet.texture;
+        targetMaterial.SetTextureScale("_MainTex", groundSet.tiling);
         this.GenerateGrid();
         this.FillInRow();
         StartCoroutine(IntervalUpdated(.3f));
@@ -66,22 +66,19 @@ public class EnvironmentController : MonoBehaviour {
                     GameObject gameObject = new GameObject("Bush");
                     gameObject.transform.SetParent(group.transform, false);
                     // Offsets fall in [-mult, 0) on both axes.
-                    Vector3 dirG = new Vector3 (UnityEngine.Random.value * mult - mult, 0f, UnityEngine.Random.value * mult - mult);
-                    gameObject.transform.localPosition = dirG;
+                    gameObject.transform.localPosition = new Vector3 (UnityEngine.Random.value * mult - mult, 0f, UnityEngine.Random.value * mult - mult);
                 }
 
                 for (int I = 0; I < 10; I++) {
                     GameObject gameObject = new GameObject("Bat");
                     gameObject.transform.SetParent(group.transform, false);
-                    Vector3 dirG = new Vector3 (UnityEngine.Random.value * mult - mult, 0f, UnityEngine.Random.value * mult - mult);
-                    gameObject.transform.localPosition = dirG;
+                    gameObject.transform.localPosition = new Vector3 (UnityEngine.Random.value * mult - mult, 0f, UnityEngine.Random.value * mult - mult);
                 }
 
                 for (int I = 0; I < 20; I++) {
                     GameObject gameObject = new GameObject("Slime");
                     gameObject.transform.SetParent(group.transform, false);
-                    Vector3 dirG = new Vector3 (UnityEngine.Random.value * mult - mult, 0f, UnityEngine.Random.value * mult - mult);
-                    gameObject.transform.localPosition = dirG;
+                    gameObject.transform.localPosition = new Vector3 (UnityEngine.Random.value * mult - mult, 0f, UnityEngine.Random.value * mult - mult);
                 }
             }
         }
@@ -101,8 +98,8 @@ public class EnvironmentController : MonoBehaviour {
             // blocks are reused as the player travels.
             for (int iX = 0; iX < GameConfig.OcculusionGridSize; iX++) {
                 for (int iY = 0; iY < GameConfig.OcculusionGridSize; iY++) {
-                    var x = (float)(xPosition + iX + offset);
-                    var y = (float)(yPosition + iY + offset);
+                    var x = xPosition + iX + offset;
+                    var y = yPosition + iY + offset;
                     var k = (iX + GameConfig.OcculusionGridSize * iY) % cachedKeys.Count;
                     gridMapParent[cachedKeys[k]].transform.localPosition = new Vector3(x * GameConfig.GridMultiplier, 0, y * GameConfig.GridMultiplier);
                 }
@@ -111,18 +108,18 @@ public class EnvironmentController : MonoBehaviour {
             // Hiding runs before showing, so pooled objects from blocks leaving view are back in
             // the pool before entering blocks request them.
             gridMapParent.ToList().ForEach(l => {
-                bool bl = cachedKeys.Contains(l.Key);
-                if (!bl) {
-                    OnBlockVisibility(l.Value, bl);
-                    l.Value.SetActive(bl);   
+                bool visible = cachedKeys.Contains(l.Key);
+                if (!visible) {
+                    OnBlockVisibility(l.Value, visible);
+                    l.Value.SetActive(visible);   
                 }
             });
 
             gridMapParent.ToList().ForEach(l => {
-                bool bl = cachedKeys.Contains(l.Key);
-                if (bl) {
-                    OnBlockVisibility(l.Value, bl);
-                    l.Value.SetActive(bl);   
+                bool visible = cachedKeys.Contains(l.Key);
+                if (visible) {
+                    OnBlockVisibility(l.Value, visible);
+                    l.Value.SetActive(visible);   
                 }
             });
 
@@ -132,7 +129,7 @@ public class EnvironmentController : MonoBehaviour {
 
     public List<Vector2> GetNeighbors (Vector2 current, int size) {
         var offset = - Mathf.FloorToInt(size * 0.5f);
-        var per = new List<Vector2>();
+        var neighbors = new List<Vector2>();
         // The outer loop drives y and the inner loop drives x, so the entry at iX + size*iY
         // matches the cell IntervalUpdated places there.
         for (int iX = 0; iX < size; iX++) {
@@ -141,11 +138,11 @@ public class EnvironmentController : MonoBehaviour {
                 var y = (int)(current.y + offset + iX);
 
                 // C# % keeps the sign, so -6 maps to -1, which stays among the negative grid keys.
-                per.Add(new Vector2(x % 5, y % 5));
+                neighbors.Add(new Vector2(x % 5, y % 5));
             }
         }
 
-        return per;
+        return neighbors;
     }
 
     public void OnBlockVisibility (GameObject p, bool visible) {
@@ -158,31 +155,31 @@ public class EnvironmentController : MonoBehaviour {
         p.SetActive(visible);
 
         for (int I = 0; I < p.transform.childCount; I++) {
-            var k = p.transform.GetChild(I);
-            string key = k.gameObject.name;
+            var placeholder = p.transform.GetChild(I);
+            string key = placeholder.gameObject.name;
             // Each placeholder holds at most one pooled child. If the pool returns null, the
             // placeholder stays empty until the block is shown again.
-            if (visible && k.childCount == 0) {
-                var from = PoolFactory.GetFromPool(key);
-                if (from != null) {
-                    from.transform.SetParent(k, false);
+            if (visible && placeholder.childCount == 0) {
+                var pooled = PoolFactory.GetFromPool(key);
+                if (pooled != null) {
+                    pooled.transform.SetParent(placeholder, false);
                     // The pooled object keeps its own height, but its x and z snap to the
                     // placeholder.
-                    from.transform.localPosition = new Vector3(0, from.transform.localPosition.y, 0);
-                    from.SetActive(true);
-                    var st = from.GetComponent<IUnitTarget>();
-                    if (st != null) {
-                        st.SetUnitTarget(this.targetTransform);
+                    pooled.transform.localPosition = new Vector3(0, pooled.transform.localPosition.y, 0);
+                    pooled.SetActive(true);
+                    var unitTarget = pooled.GetComponent<IUnitTarget>();
+                    if (unitTarget != null) {
+                        unitTarget.SetUnitTarget(this.targetTransform);
                     }
                 }
-            } else if (!visible && k.childCount > 0) {
-                var from = k.GetChild(0).gameObject;
-                var st = from.GetComponent<IUnitTarget>();
-                if (st != null) {
+            } else if (!visible && placeholder.childCount > 0) {
+                var pooled = placeholder.GetChild(0).gameObject;
+                var unitTarget = pooled.GetComponent<IUnitTarget>();
+                if (unitTarget != null) {
                     // The target is cleared before the object goes back to the pool.
-                    st.SetUnitTarget(null);
+                    unitTarget.SetUnitTarget(null);
                 }
-                PoolFactory.ReturnFromPool(from, key);
+                PoolFactory.ReturnFromPool(pooled, key);
             }
         }
     }
