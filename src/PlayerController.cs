@@ -54,8 +54,7 @@ public class PlayerController : BaseMovementUnit
             BoostPlayerAds();
         }
 
-        Vector3 motion = Vector3.zero;
-        motion = MobileUpdate();
+        Vector3 motion = MobileUpdate();
 
         this.TryAttack();
         base.Update();
@@ -131,8 +130,8 @@ public class PlayerController : BaseMovementUnit
         }
 
         if(!Input.GetMouseButton(0) && !Mathf.Approximately(downStamp, float.MaxValue) && this.downStamp + 0.2f > Time.time) {
-            Vector3 sc  = Camera.main.WorldToScreenPoint (this.transform.position);
-            this.DoAttack(left: sc.x > Input.mousePosition.x, index: -1);
+            Vector3 screenPosition = Camera.main.WorldToScreenPoint (this.transform.position);
+            this.DoAttack(left: screenPosition.x > Input.mousePosition.x, index: -1);
             this.downStamp = float.MaxValue;
         }
     }
@@ -143,21 +142,21 @@ public class PlayerController : BaseMovementUnit
             Transform auraTransform = this.transform.Find("GroundPivot/Aura/Lv3").transform;
             List<ParticleSystem> particles = auraTransform.GetComponentsInChildren<ParticleSystem>().ToList();
             for (int i = 0; i < particles.Count; i++) {
-                ParticleSystem.EmissionModule particle = particles[i].emission;    
-                particle.enabled = true;       
+                ParticleSystem.EmissionModule emission = particles[i].emission;    
+                emission.enabled = true;       
             }
             auraTransform = this.transform.Find("GroundPivot/Aura/Lv2").transform;
             particles = auraTransform.GetComponentsInChildren<ParticleSystem>().ToList();
             for (int i = 0; i < particles.Count; i++) {
-                ParticleSystem.EmissionModule particle = particles[i].emission;    
-                particle.enabled = false;       
+                ParticleSystem.EmissionModule emission = particles[i].emission;    
+                emission.enabled = false;       
             }
         }else if(this.rngNumber > 3) { 
             Transform auraTransform = this.transform.Find("GroundPivot/Aura/Lv2").transform;
             List<ParticleSystem> particles = auraTransform.GetComponentsInChildren<ParticleSystem>().ToList();
             for (int i = 0; i < particles.Count; i++) {
-                ParticleSystem.EmissionModule particle = particles[i].emission;    
-                particle.enabled = true;       
+                ParticleSystem.EmissionModule emission = particles[i].emission;    
+                emission.enabled = true;       
             }
         }
     }
@@ -169,21 +168,21 @@ public class PlayerController : BaseMovementUnit
             Transform auraTransform = this.transform.Find("GroundPivot/Aura/Lv3").transform;
             List<ParticleSystem> particles = auraTransform.GetComponentsInChildren<ParticleSystem>().ToList();
             for (int i = 0; i < particles.Count; i++) {
-                ParticleSystem.EmissionModule particle = particles[i].emission;    
-                particle.enabled = true;       
+                ParticleSystem.EmissionModule emission = particles[i].emission;    
+                emission.enabled = true;       
             }
             auraTransform = this.transform.Find("GroundPivot/Aura/Lv2").transform;
             particles = auraTransform.GetComponentsInChildren<ParticleSystem>().ToList();
             for (int i = 0; i < particles.Count; i++) {
-                ParticleSystem.EmissionModule particle = particles[i].emission;    
-                particle.enabled = false;       
+                ParticleSystem.EmissionModule emission = particles[i].emission;    
+                emission.enabled = false;       
             }
         }else if(this.rngNumber > 3 && old < 3) { 
             Transform auraTransform = this.transform.Find("GroundPivot/Aura/Lv2").transform;
             List<ParticleSystem> particles = auraTransform.GetComponentsInChildren<ParticleSystem>().ToList();
             for (int i = 0; i < particles.Count; i++) {
-                ParticleSystem.EmissionModule particle = particles[i].emission;    
-                particle.enabled = true;       
+                ParticleSystem.EmissionModule emission = particles[i].emission;    
+                emission.enabled = true;       
             }
         }
     }
@@ -200,10 +199,10 @@ public class PlayerController : BaseMovementUnit
         if(hitDamageDisplayPool == null) {
             return;
         }
-        GameObject image = this.hitDamageDisplayPool[0];
-        this.hitDamageDisplayPool.Remove(image);
-        this.hitDamageDisplayPool.Add(image);
-        GameObject clone = GameObject.Instantiate<GameObject>(image.gameObject, image.gameObject.transform.parent);
+        GameObject template = this.hitDamageDisplayPool[0];
+        this.hitDamageDisplayPool.Remove(template);
+        this.hitDamageDisplayPool.Add(template);
+        GameObject clone = GameObject.Instantiate<GameObject>(template.gameObject, template.gameObject.transform.parent);
         clone.GetComponent<TextMeshProUGUI>().text = ((int) damage).ToString();
         if(positive) {
             float randomizedOffset = Random.Range(Screen.width * 0.035f, Screen.width * 0.065f);
@@ -214,21 +213,21 @@ public class PlayerController : BaseMovementUnit
         StartCoroutine(this.DamageDisplay(clone, positive));
     }
 
-    IEnumerator DamageDisplay(GameObject i, bool positive) {
-        i.SetActive(true);
-        float f = 0.5f;
-        float a = 2;
-        while(f > 0) {
-            f -= Time.deltaTime;
-            Color c = i.GetComponent<TextMeshProUGUI>().color;
-            a -= Time.deltaTime * 5;
-            c.a = a;
-            i.GetComponent<TextMeshProUGUI>().color = c;
-            i.GetComponent<RectTransform>().anchoredPosition += positive ? Vector2.up * Time.deltaTime * 15.0f : Vector2.up * Time.deltaTime * -15.0f;
+    IEnumerator DamageDisplay(GameObject text, bool positive) {
+        text.SetActive(true);
+        float remaining = 0.5f;
+        float alpha = 2;
+        while(remaining > 0) {
+            remaining -= Time.deltaTime;
+            Color c = text.GetComponent<TextMeshProUGUI>().color;
+            alpha -= Time.deltaTime * 5;
+            c.a = alpha;
+            text.GetComponent<TextMeshProUGUI>().color = c;
+            text.GetComponent<RectTransform>().anchoredPosition += positive ? Vector2.up * Time.deltaTime * 15.0f : Vector2.up * Time.deltaTime * -15.0f;
             yield return new WaitForEndOfFrame();
         }
 
-        GameObject.Destroy(i);
+        GameObject.Destroy(text);
     }
 
     private void OnTriggerEnter(Collider other) {
