@@ -25,7 +25,7 @@ public abstract class BaseActor : MonoBehaviour {
     protected float rngNumber = 1f;
 
     protected virtual void Start () {
-        // The serialized base of 1 becomes 1 to 2, which scales both damage and defence.
+        // The base of 1 becomes 1 to 2, which scales both damage and defence.
         rngNumber += Random.value * 1f;
         defaultMaterial = cacheSpriteRenderer.sharedMaterial;
         // A dead actor stops colliding and stops responding to physics.
